@@ -88,16 +88,16 @@ namespace RunMemtest
         public List<string> lngList;
         public string deflng;
         /// <summary>
-        /// Loads the list of language sections first, then reads the selected language's strings,
-        /// so lngList is filled before any label text is set.
+        /// Reads the selected language's strings first, which writes its section into a new
+        /// MemTest.cfg, then lists the language sections, so lngList holds it on the first run too.
         /// </summary>
         public CLanguage()
         {
-            // ReadSection opens the configuration file directly with a StreamReader, so
-            // construction throws if MemTest.cfg does not exist in the startup folder.
+            loadLanguage();
+            // ReadSection opens the configuration file directly with a StreamReader; the file
+            // exists by now, as loadLanguage writes every missing key into it.
             ReadIni ri = new ReadIni();
             lngList = ri.ReadSection();
-            loadLanguage();
         }
         /// <summary>
         /// Every key falls back to its English text when missing, and IniReadValue writes that
