@@ -81,6 +81,7 @@ namespace RunMemtest
             StringBuilder lpString = new StringBuilder(128);
             String[] inputs;
             float fTemp = 0;
+            m_ParaMeter.iMemTotalErrors = 0;
             for (int i = 0; i < m_memhWnd.Length; i++)
             {
                 GetWindowText(m_memInfohWnd[i], lpString, lpString.Capacity);
@@ -101,8 +102,8 @@ namespace RunMemtest
                         memInfoDataGrid2.Rows[i-32].Cells[2].Value = m_memProgress[i] + "%";
                         memInfoDataGrid2.Rows[i-32].Cells[3].Value = m_memErrors[i];
                     }
-                    // The total is added to on every call and never reset here, so it grows with
-                    // each poll even when the per-window counts stay the same.
+                    // The total starts again at each poll, so it is the sum of the windows'
+                    // current counts.
                     m_ParaMeter.iMemTotalErrors += m_memErrors[i];
                     // fTemp ends as the lowest progress among the parsed windows. Window 0 seeds
                     // it when parsed; otherwise it starts at 0 and can only fall.
