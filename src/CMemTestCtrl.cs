@@ -203,7 +203,7 @@ namespace RunMemtest
                 if (i == 0)
                 {
                     // Each window is 267x302. It wraps to a new row when its right edge would pass
-                    // screenWidth; the first window is never checked.
+                    // iOnScreenLimit; the first window is never checked.
                     MoveWindow(m_memhWnd[i], memPos_x, memPos_y, 267, 302, true);
                     memPos_x += m_ParaMeter.iWindowLocationOffset_X;
                 }
@@ -211,9 +211,9 @@ namespace RunMemtest
                 {
                     MoveWindow(m_memhWnd[i], memPos_x, memPos_y, 267, 302, true);
                     memPos_x += m_ParaMeter.iWindowLocationOffset_X;
-                    // Example: start X 0, offset 270, width 1920 gives columns at 0, 270, ...
+                    // Example: start X 0, offset 270, limit 1920 gives columns at 0, 270, ...
                     // 1620; then 1890+267 > 1920 wraps to the next row.
-                    if (m_ParaMeter.screenWidth < (memPos_x + 267))
+                    if (m_ParaMeter.iOnScreenLimit < (memPos_x + 267))
                     {
                         memPos_x = m_ParaMeter.iStartingPos_X;
                         memPos_y += m_ParaMeter.iWindowLocationOffset_Y;
@@ -282,7 +282,7 @@ namespace RunMemtest
                         {
                             MoveWindow(pname, memPos_x, memPos_y, 267, 302, true);
                             memPos_x += m_ParaMeter.iWindowLocationOffset_X;
-                            if (m_ParaMeter.screenWidth < (memPos_x + 267))
+                            if (m_ParaMeter.iOnScreenLimit < (memPos_x + 267))
                             {
                                 memPos_x = m_ParaMeter.iStartingPos_X;
                                 memPos_y += m_ParaMeter.iWindowLocationOffset_Y;
