@@ -85,9 +85,7 @@ namespace RunMemtest
 
         private void ShowSettings()
         {
-            txtMemorySize.Text = paraMeter.OpenMemorySize.ToString();
-            txtOpenCount.Text = paraMeter.OpenCount.ToString();
-            ShowMemoryUsed();
+            ShowMemoryParameter();
             chkRunInBackground.Checked = paraMeter.bRunInBackground;
             chkChangeSorting.Checked = paraMeter.bChangSorting;
             numMemoryCheckPeriod.Value = paraMeter.iMemoryCheckPeriod;
@@ -104,6 +102,13 @@ namespace RunMemtest
             numWindowLocationOffset_Y.Value = paraMeter.iWindowLocationOffset_Y;
             numOnScreenLimit.Value = paraMeter.iOnScreenLimit;
             chkMemTestLayoutPreview.Checked = paraMeter.bMemTest_Layout_Preview;
+        }
+
+        private void ShowMemoryParameter()
+        {
+            txtMemorySize.Text = paraMeter.OpenMemorySize.ToString();
+            txtOpenCount.Text = paraMeter.OpenCount.ToString();
+            ShowMemoryUsed();
         }
 
         private void ShowMemoryUsed()
@@ -267,8 +272,7 @@ namespace RunMemtest
         {
             paraMeter.UpdateSysteminfo(false);
             paraMeter.CalcMemTestParameter();
-            txtMemorySize.Text = paraMeter.OpenMemorySize.ToString();
-            txtOpenCount.Text = paraMeter.OpenCount.ToString();
+            ShowMemoryParameter();
         }
 
         private void btnScreenCapture_Click(object sender, EventArgs e)
