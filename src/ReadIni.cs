@@ -125,13 +125,13 @@ namespace RunMemtest
             string text;
             StreamReader sr = new StreamReader(sIniPath);
             List<string> lngList = new List<string>();
-            // Reading stops at the first empty line, so sections after a blank line are not
-            // listed. The empty-line check also keeps Substring from failing on blank text.
-            while ((text = sr.ReadLine()) != null && text != "")
+            // Blank lines are skipped, so sections after one are listed too. The empty-line
+            // check also keeps Substring from failing on blank text.
+            while ((text = sr.ReadLine()) != null)
             {
                 // A header must start with '[' and end with ']' with no trailing spaces;
                 // "[English]" yields "English".
-                if (text.Substring(0, 1) == "[" && text.Substring(text.Length - 1, 1) == "]")
+                if (text != "" && text.Substring(0, 1) == "[" && text.Substring(text.Length - 1, 1) == "]")
                 {
                     string str = text.Substring(1, text.Length - 2);
                     if (str != "Config")

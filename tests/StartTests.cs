@@ -32,7 +32,7 @@ namespace RunMemtest.Tests
         }
 
         [Fact]
-        public void ReadIniWritesMissingKeysBackAndListsLanguagesUpToABlankLine()
+        public void ReadIniWritesMissingKeysBackAndListsLanguagesPastABlankLine()
         {
             File.WriteAllText(CfgPath, "[Config]\nflag=True\nother=true\n[English]\nKey=value\n\n[Deutsch]\n");
             ReadIni ini = new ReadIni();
@@ -42,7 +42,7 @@ namespace RunMemtest.Tests
             Assert.Equal("value", ini.IniReadValue("English", "Key", "default"));
             Assert.Equal(7, ini.IniReadValue("English", "Missing", 7));
             Assert.Equal(new[] { "Key=value", "Missing=7" }, File.ReadAllLines(CfgPath).Skip(4).Take(2));
-            Assert.Equal(new[] { "English" }, ini.ReadSection());
+            Assert.Equal(new[] { "English", "Deutsch" }, ini.ReadSection());
         }
     }
 }
