@@ -91,7 +91,7 @@ namespace RunMemtest
                 if (inputs.Length == 5)
                 {
                     m_memErrors[i] = Convert.ToInt32(inputs[3]);
-                    m_memProgress[i] = float.Parse(inputs[1].TrimEnd(new char[] { '%' }));
+                    m_memProgress[i] = float.Parse(inputs[1].TrimEnd(new char[] { '%' }), System.Globalization.CultureInfo.InvariantCulture);
                     if (i < 32)
                     {
                         memInfoDataGrid1.Rows[i].Cells[2].Value = m_memProgress[i] + "%";
