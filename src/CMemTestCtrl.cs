@@ -265,7 +265,7 @@ namespace RunMemtest
                             break;
                         }
                     }
-                    if (isNew == true && pname != IntPtr.Zero)
+                    if (isNew == true && pname != IntPtr.Zero && k < m_memhWnd.Length)
                     {
                         if(m_ParaMeter.bRunInBackground == true && m_ParaMeter.bMemTest_Layout_Preview == false)
                         {
@@ -289,8 +289,8 @@ namespace RunMemtest
                             }
                         }
 
-                        // Once k reaches the array length, this throws if more new windows appear
-                        // in the same pass.
+                        // Once k reaches the array length, further new windows in the same pass
+                        // are left out.
                         m_memhWnd.SetValue(pname, k);
                         m_memEdithWnd[k] = FindWindowEx(pname, IntPtr.Zero, "Edit", null);
                         // 0x000C is WM_SETTEXT, which puts the memory size in MB into the first
