@@ -74,13 +74,13 @@ namespace RunMemtest
 
         public bool UpdateMemtestInfo()
         {
-            bool bFinish = false;
+            bool bContinue = false;
             if (m_ParaMeter.GetTimerStatus() == false || m_memhWnd.Length == 0)
-                return bFinish;
+                return bContinue;
 
             StringBuilder lpString = new StringBuilder(128);
             String[] inputs;
-            float fTemp = 0;
+            float fLowestProgress = 0;
             m_ParaMeter.iMemTotalErrors = 0;
             for (int i = 0; i < m_memhWnd.Length; i++)
             {
@@ -105,31 +105,31 @@ namespace RunMemtest
                     // The total starts again at each poll, so it is the sum of the windows'
                     // current counts.
                     m_ParaMeter.iMemTotalErrors += m_memErrors[i];
-                    // fTemp ends as the lowest progress among the parsed windows. Window 0 seeds
-                    // it when parsed; otherwise it starts at 0 and can only fall.
-                    if (i == 0 || fTemp > m_memProgress[i])
+                    // fLowestProgress ends as the lowest progress among the parsed windows.
+                    // Window 0 seeds it when parsed; otherwise it starts at 0 and can only fall.
+                    if (i == 0 || fLowestProgress > m_memProgress[i])
                     {
-                        fTemp = m_memProgress[i];
+                        fLowestProgress = m_memProgress[i];
                     }
                         
                 }
             }
-            // The returned flag is true when completion actions are off, the lowest progress is
+            // The run goes on (true) when completion actions are off, the lowest progress is
             // below the threshold, or total errors are below the capture count.
             if (m_ParaMeter.bEnableTestCompleteActions == false ||
-                m_ParaMeter.iCompletionThresholdPercentage > fTemp ||
+                m_ParaMeter.iCompletionThresholdPercentage > fLowestProgress ||
                 m_ParaMeter.iCaptureOnErrorCount > m_ParaMeter.iMemTotalErrors)
             {
-                bFinish = true;
+                bContinue = true;
             }
-            return bFinish;
+            return bContinue;
         }
 
         public void CloseMemtest()
         {
             // Kills every process named memTestPro, including ones this tool did not start.
-            Process[] theProcessName = Process.GetProcessesByName("memTestPro");
-            foreach (Process p in theProcessName)
+            Process[] theProcesses = Process.GetProcessesByName("memTestPro");
+            foreach (Process p in theProcesses)
             {
                 p.Kill();
             }
@@ -228,7 +228,7 @@ namespace RunMemtest
         {
             memPos_x = m_ParaMeter.iStartingPos_X;
             memPos_y = m_ParaMeter.iStartingPos_Y;
-            IntPtr pname;
+            IntPtr hWnd;
             int k = 0;
            
             // Arrays are rebuilt only when OpenCount changed, so stale handles stay while the
@@ -252,12 +252,12 @@ namespace RunMemtest
                 foreach (Process myProcess in myProcesses)
                 {
                     // Truncating the handle to 32 bits assumes window handles fit in an int.
-                    pname = (System.IntPtr)myProcess.MainWindowHandle.ToInt32();
+                    hWnd = (System.IntPtr)myProcess.MainWindowHandle.ToInt32();
                     for (int i = 0; i < m_memhWnd.Length; i++)
                     {
                         // A window counts as new only if it matches no stored handle; with an
                         // empty array it stays not new.
-                        if ((IntPtr)m_memhWnd[i] != pname)
+                        if ((IntPtr)m_memhWnd[i] != hWnd)
                             isNew = true;
                         else
                         {
@@ -265,22 +265,22 @@ namespace RunMemtest
                             break;
                         }
                     }
-                    if (isNew == true && pname != IntPtr.Zero && k < m_memhWnd.Length)
+                    if (isNew == true && hWnd != IntPtr.Zero && k < m_memhWnd.Length)
                     {
                         if(m_ParaMeter.bRunInBackground == true && m_ParaMeter.bMemTest_Layout_Preview == false)
                         {
                             // 0 is SW_HIDE; the window is hidden unless the layout preview is
                             // asked for.
-                            ShowWindow(pname, 0);
+                            ShowWindow(hWnd, 0);
                         }
                         else if (k == 0)
                         {
-                            MoveWindow(pname, memPos_x, memPos_y, 267, 302, true);
+                            MoveWindow(hWnd, memPos_x, memPos_y, 267, 302, true);
                             memPos_x += m_ParaMeter.iWindowLocationOffset_X;
                         }
                         else
                         {
-                            MoveWindow(pname, memPos_x, memPos_y, 267, 302, true);
+                            MoveWindow(hWnd, memPos_x, memPos_y, 267, 302, true);
                             memPos_x += m_ParaMeter.iWindowLocationOffset_X;
                             if (m_ParaMeter.iOnScreenLimit < (memPos_x + 267))
                             {
@@ -291,15 +291,15 @@ namespace RunMemtest
 
                         // Once k reaches the array length, further new windows in the same pass
                         // are left out.
-                        m_memhWnd.SetValue(pname, k);
-                        m_memEdithWnd[k] = FindWindowEx(pname, IntPtr.Zero, "Edit", null);
+                        m_memhWnd.SetValue(hWnd, k);
+                        m_memEdithWnd[k] = FindWindowEx(hWnd, IntPtr.Zero, "Edit", null);
                         // 0x000C is WM_SETTEXT, which puts the memory size in MB into the first
                         // Edit box.
                         SendMessage(m_memEdithWnd[k], 0x000C, IntPtr.Zero, Convert.ToString(m_ParaMeter.OpenMemorySize));
                         // The second Edit box is found by searching after the first.
-                        m_memErrorhWnd[k] = FindWindowEx(pname, m_memEdithWnd[k], "Edit", null);
-                        m_memBtnhWnd[k] = FindWindowEx(pname, IntPtr.Zero, "Button", "Start Testing");
-                        m_memInfohWnd[k] = FindWindowEx(pname, IntPtr.Zero, "Static", null);
+                        m_memErrorhWnd[k] = FindWindowEx(hWnd, m_memEdithWnd[k], "Edit", null);
+                        m_memBtnhWnd[k] = FindWindowEx(hWnd, IntPtr.Zero, "Button", "Start Testing");
+                        m_memInfohWnd[k] = FindWindowEx(hWnd, IntPtr.Zero, "Static", null);
                         k++;
                     }
                 }
