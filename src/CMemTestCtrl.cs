@@ -257,7 +257,7 @@ namespace RunMemtest
                     {
                         // A window counts as new only if it matches no stored handle; with an
                         // empty array it stays not new.
-                        if ((IntPtr)m_memhWnd[i] != hWnd)
+                        if (m_memhWnd[i] != hWnd)
                             isNew = true;
                         else
                         {
@@ -291,7 +291,7 @@ namespace RunMemtest
 
                         // Once k reaches the array length, further new windows in the same pass
                         // are left out.
-                        m_memhWnd.SetValue(hWnd, k);
+                        m_memhWnd[k] = hWnd;
                         m_memEdithWnd[k] = FindWindowEx(hWnd, IntPtr.Zero, "Edit", null);
                         // 0x000C is WM_SETTEXT, which puts the memory size in MB into the first
                         // Edit box.

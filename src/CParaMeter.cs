@@ -286,8 +286,8 @@ namespace RunMemtest
                 // it fills the buffer.
                 MEMORYSTATUSEX MemInfo = new MEMORYSTATUSEX();
                 GlobalMemoryStatusEx(MemInfo);
-                FreePhysicalMemory = Convert.ToUInt64(MemInfo.ullAvailPhys);
-                TotalPhysicalMemory = Convert.ToUInt64(MemInfo.ullTotalPhys);
+                FreePhysicalMemory = MemInfo.ullAvailPhys;
+                TotalPhysicalMemory = MemInfo.ullTotalPhys;
                 // The in-use amount, total minus available physical bytes, is stored as the ending
                 // address.
                 EndingAddress = TotalPhysicalMemory - FreePhysicalMemory;
@@ -304,25 +304,24 @@ namespace RunMemtest
                 // unchanged.
                 MEMORYSTATUSEX MemInfo = new MEMORYSTATUSEX();
                 GlobalMemoryStatusEx(MemInfo);
-                FreePhysicalMemory = Convert.ToUInt64(MemInfo.ullAvailPhys);
+                FreePhysicalMemory = MemInfo.ullAvailPhys;
             }
         }
 
         public void CalcMemTestParameter()
         {
             UInt64 Memory_Free_MB = FreePhysicalMemory / 1024 / 1024;
-            uint NumbersOfProcessor = NumberOfLogicalProcessors;
 
             //-- Total memory blocks should less than 3177M --
-            if (Memory_Free_MB / NumbersOfProcessor < 3177)
+            if (Memory_Free_MB / NumberOfLogicalProcessors < 3177)
             {
-                defOpenCount = OpenCount = NumbersOfProcessor;
-                defOpenMemorySize = OpenMemorySize = Memory_Free_MB / NumbersOfProcessor;
+                defOpenCount = OpenCount = NumberOfLogicalProcessors;
+                defOpenMemorySize = OpenMemorySize = Memory_Free_MB / NumberOfLogicalProcessors;
             }
             else
             {
                 OpenMemorySize = Memory_Free_MB;
-                OpenCount = NumbersOfProcessor;
+                OpenCount = NumberOfLogicalProcessors;
                 // Each pass doubles the window count and re-splits the same free total, so block
                 // size roughly halves until it is at most 3177 MB. Example: 16000 MB free on 4
                 // processors gives 4000, then 8 windows of 2000 MB.

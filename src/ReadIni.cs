@@ -104,7 +104,7 @@ namespace RunMemtest
             string sResult = System.Text.Encoding.Unicode.GetString(buffer).Trim('\0');
             if (count != 0)
             {
-                if (sResult.ToString() == "true")
+                if (sResult == "true")
                     bResult = true;
                 else
                     bResult = false;
