@@ -57,10 +57,10 @@ namespace RunMemtest
         /// Arrays are sized from OpenCount now; UpdateMemtestHandle resizes them if the count
         /// changes before handles are found.
         /// </summary>
-        public CMemTestCtrl(ref CParaMeter m_MemTest, ref DataGridView DataGrid1, ref DataGridView DataGrid2)
+        public CMemTestCtrl(ref CParaMeter ParaMeter, ref DataGridView DataGrid1, ref DataGridView DataGrid2)
         {
             sMemTestPath = Application.StartupPath + "\\memTestPro.exe";
-            m_ParaMeter = m_MemTest;
+            m_ParaMeter = ParaMeter;
             m_memhWnd = new IntPtr[m_ParaMeter.OpenCount];
             m_memEdithWnd = new IntPtr[m_ParaMeter.OpenCount];
             m_memInfohWnd = new IntPtr[m_ParaMeter.OpenCount];

@@ -292,10 +292,10 @@ namespace RunMemtest
                 // address.
                 EndingAddress = TotalPhysicalMemory - FreePhysicalMemory;
 
-                ManagementObjectSearcher MemSearcher = new ManagementObjectSearcher(new ObjectQuery("SELECT * FROM Win32_BaseBoard"));                
-                foreach (ManagementObject MemoryObject in MemSearcher.Get())
+                ManagementObjectSearcher BoardSearcher = new ManagementObjectSearcher(new ObjectQuery("SELECT * FROM Win32_BaseBoard"));                
+                foreach (ManagementObject BoardObject in BoardSearcher.Get())
                 {
-                    Manufacturer = Convert.ToString(MemoryObject["Manufacturer"]);
+                    Manufacturer = Convert.ToString(BoardObject["Manufacturer"]);
                 }
             }
             else
